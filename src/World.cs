@@ -32,16 +32,17 @@ public class World : MonoBehaviour {
         // using tileWidth.
         worldGrid = new GridItem[worldHeight, worldWidth];
 
-        // Integer division happens first, so for a 5 by 7 world the home tile is (2, 3).
+        // Coordinates are (column, row). Integer division happens first, so for a world 7 wide and
+        // 5 high the home tile is (3, 2).
         var homeTile = new Vector2Int(
-            Mathf.RoundToInt(worldHeight / 2),
-            Mathf.RoundToInt(worldWidth / 2)
+            Mathf.RoundToInt(worldWidth / 2),
+            Mathf.RoundToInt(worldHeight / 2)
         );
 
         Home = Instantiate(home, new Vector3(tileWidth*homeTile.x, 0 ,tileHeight * homeTile.y), Quaternion.identity);
         Home.transform.SetParent(this.transform);
 
-        worldGrid[homeTile.x, homeTile.y] = new GridItem() {
+        worldGrid[homeTile.y, homeTile.x] = new GridItem() {
             gameObject = Home,
             coordinates = homeTile,
             isHome = true
@@ -55,7 +56,7 @@ public class World : MonoBehaviour {
                 if (!(worldGrid[i, j] != null && worldGrid[i,j].gameObject != null)) {
                     var newTile = Instantiate(tilePrefabs[Random.Range(0, tilePrefabs.Length)], new Vector3(tileWidth * j, 0, tileHeight * i), Quaternion.identity);
                     worldGrid[i, j] = new GridItem() {
-                        coordinates = new Vector2Int(i,j),
+                        coordinates = new Vector2Int(j,i),
                         gameObject = newTile,
                         isHome = false
                     };
@@ -95,6 +96,6 @@ public class World : MonoBehaviour {
     public GridItem GetGridItem(Vector3 pos) {
         var gridX = Mathf.RoundToInt(pos.x / tileWidth);
         var gridY = Mathf.RoundToInt(pos.z / tileHeight);
-        return worldGrid[gridX, gridY];
+        return worldGrid[gridY, gridX];
     }
 }
