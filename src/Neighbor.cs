@@ -57,6 +57,7 @@ public class Neighbor : MonoBehaviour
         currentPlot = homePlot;
         navMeshAgent.destination = GetRandomPositionOnPlot();
         StartCoroutine(CheckDistanceToPlayer());
+        StartCoroutine(OrderChange());
     }
 
 
