@@ -19,7 +19,7 @@ namespace UnityEngine
         static bool building;
         internal static int? pendingScene;
 
-        public static int scene { get; private set; } = -1;
+        internal static int scene = -1;
         public static bool quit;
 
         public static void Register(int buildIndex, Action builder) => builders[buildIndex] = builder;
@@ -173,7 +173,7 @@ namespace UnityEngine
         public static float GetAxis(string axisName) => axes.GetValueOrDefault(axisName);
     }
 
-    public enum CursorLockMode { None, Locked, Confined }
+    public enum CursorLockMode { None, Locked }
 
     public static class Cursor
     {

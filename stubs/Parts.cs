@@ -65,7 +65,7 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        public float duration = 5;
+        const float duration = 5;
         float end = -1;
 
         public bool isPlaying => Time.time < end;

@@ -45,7 +45,7 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public float mass = 1, drag;
-        public bool isKinematic, useGravity = true;
+        public bool isKinematic;
         public Vector3 velocity;
         Vector3 force;
 
@@ -65,7 +65,7 @@ namespace UnityEngine
 
         internal void Step(float dt)
         {
-            velocity += (force / mass + (useGravity ? Physics.gravity : Vector3.zero)) * dt;
+            velocity += (force / mass + Physics.gravity) * dt;
             velocity *= Math.Max(0, 1 - drag * dt);
             force = Vector3.zero;
             position += velocity * dt;
@@ -80,7 +80,7 @@ namespace UnityEngine
 
     public static class Physics
     {
-        public static Vector3 gravity = new Vector3(0, -9.81f, 0);
+        internal static readonly Vector3 gravity = new Vector3(0, -9.81f, 0);
         internal static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
         static bool InMask(Collider c, int layerMask) => (layerMask & (1 << c.gameObject.layer)) != 0;
