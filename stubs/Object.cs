@@ -29,15 +29,9 @@ namespace UnityEngine
         public static bool operator ==(Object a, Object b) => Alive(a) || Alive(b) ? ReferenceEquals(a, b) : true;
         public static bool operator !=(Object a, Object b) => !(a == b);
 
-        public static T Instantiate<T>(T original) where T : Object => Copy(original).Item1;
+        public static T Instantiate<T>(T original) where T : Object => Copy(original, null, default);
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            var (copy, root) = Copy(original);
-            root.transform.position = position;
-            root.transform.rotation = rotation;
-            return copy;
-        }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Copy(original, position, rotation);
 
         public static void Destroy(Object o) => Host.doomed.Add(o);
 
@@ -46,9 +40,9 @@ namespace UnityEngine
         /// <summary>
         /// Copies the original's object with its children and components; fields that the
         /// engine would save (public or SerializeField) are copied, and those that point into the
-        /// original are pointed at the copy.
+        /// original are pointed at the copy. The copy is placed, then wakes.
         /// </summary>
-        static (T, GameObject) Copy<T>(T original) where T : Object
+        static T Copy<T>(T original, Vector3? position, Quaternion rotation) where T : Object
         {
             var source = original as GameObject ?? ((Component)(Object)original).gameObject;
             var map = new Dictionary<Object, Object>();
@@ -79,8 +73,10 @@ namespace UnityEngine
                     }
                 }
             }
+            if (position is Vector3 place)
+                (root.transform.position, root.transform.rotation) = (place, rotation);
             Host.Wake(root);
-            return ((T)map[original], root);
+            return (T)map[original];
         }
 
         static GameObject CloneTree(GameObject source, Dictionary<Object, Object> map)
