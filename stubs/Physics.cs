@@ -34,8 +34,7 @@ namespace UnityEngine
         internal (Vector3 min, Vector3 max) Bounds()
         {
             var middle = transform.TransformPoint(center);
-            var half = Vector3.Scale(size, transform.lossyScale) * 0.5f;
-            half = new Vector3(Math.Abs(half.x), Math.Abs(half.y), Math.Abs(half.z));
+            var half = Physics.Abs(Vector3.Scale(size, transform.lossyScale) * 0.5f);
             return (middle - half, middle + half);
         }
     }
@@ -83,6 +82,8 @@ namespace UnityEngine
         internal static readonly Vector3 gravity = new Vector3(0, -9.81f, 0);
         internal static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
+        internal static Vector3 Abs(Vector3 v) => new Vector3(Math.Abs(v.x), Math.Abs(v.y), Math.Abs(v.z));
+
         static bool InMask(Collider c, int layerMask) => (layerMask & (1 << c.gameObject.layer)) != 0;
 
         static bool Overlap((Vector3 min, Vector3 max) a, (Vector3 min, Vector3 max) b) =>
@@ -118,10 +119,7 @@ namespace UnityEngine
         {
             var half = Vector3.zero;
             foreach (var axis in new[] { new Vector3(halfExtents.x, 0, 0), new Vector3(0, halfExtents.y, 0), new Vector3(0, 0, halfExtents.z) })
-            {
-                var turned = orientation * axis;
-                half += new Vector3(Math.Abs(turned.x), Math.Abs(turned.y), Math.Abs(turned.z));
-            }
+                half += Abs(orientation * axis);
             return Host.Live<Collider>().Where(c => InMask(c, layerMask) && Overlap((center - half, center + half), c.Bounds())).ToArray();
         }
 
@@ -131,12 +129,13 @@ namespace UnityEngine
             Host.Live<AI.NavMeshAgent>().Where(a => a.enabled).ToList().ForEach(a => a.Step(dt));
             var colliders = Host.Live<Collider>();
             var bounds = colliders.Select(c => c.Bounds()).ToList();
+            var bodies = colliders.Select(c => c.attachedRigidbody).ToList();
             var now = new HashSet<(Collider, Collider)>();
             for (var i = 0; i < colliders.Count; i++)
                 for (var j = i + 1; j < colliders.Count; j++)
                 {
                     Collider a = colliders[i], b = colliders[j];
-                    Rigidbody bodyA = a.attachedRigidbody, bodyB = b.attachedRigidbody;
+                    Rigidbody bodyA = bodies[i], bodyB = bodies[j];
                     if (bodyA == bodyB || !Overlap(bounds[i], bounds[j]))
                         continue;
                     now.Add((a, b));
