@@ -85,12 +85,7 @@ namespace UnityEngine
             map[source] = copy;
             map[source.transform] = copy.transform;
             foreach (var component in source.components.Where(c => c is not Transform))
-            {
-                var created = (Component)Activator.CreateInstance(component.GetType(), true);
-                created.gameObject = copy;
-                copy.components.Add(created);
-                map[component] = created;
-            }
+                map[component] = copy.Attach(component.GetType());
             foreach (var child in source.transform.children)
                 CloneTree(child.gameObject, map).transform.SetParent(copy.transform, false);
             return copy;
@@ -129,10 +124,16 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component
         {
-            var component = (T)Activator.CreateInstance(typeof(T), true);
+            var component = (T)Attach(typeof(T));
+            Host.Wake(this);
+            return component;
+        }
+
+        internal Component Attach(System.Type type)
+        {
+            var component = (Component)Activator.CreateInstance(type, true);
             component.gameObject = this;
             components.Add(component);
-            Host.Wake(this);
             return component;
         }
     }
