@@ -15,6 +15,9 @@ public class CharacterMover : MonoBehaviour
     private Animator animator;
 
     private Rigidbody rigidbody;
+    // A key press shows in one frame only, which may fall between physics steps, so it is kept
+    // for the next step.
+    private bool jumpPressed;
 
     private void Start()
     {
@@ -31,6 +34,8 @@ public class CharacterMover : MonoBehaviour
         float angle = Vector3.SignedAngle(transform.forward, projectedVelocity, transform.up);
         animator.SetFloat("walkAngle", angle);
         animator.SetFloat("walkSpeed", projectedVelocity.magnitude);
+        if (Input.GetKeyDown(KeyCode.E))
+            jumpPressed = true;
     }
 
     void FixedUpdate()
@@ -56,8 +61,9 @@ public class CharacterMover : MonoBehaviour
         }
 
         // jump
-        if (Input.GetKeyDown(KeyCode.E))
+        if (jumpPressed)
         {
+            jumpPressed = false;
             // Ground check: a 1 unit ray from half a unit above the origin, reaching half a unit
             // below it.
             if (Physics.Raycast(transform.position + Vector3.up * 0.5f, Vector3.down, 1f))

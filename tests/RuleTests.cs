@@ -48,7 +48,7 @@ public class RuleTests
         Play.Run(1);
         var rising = body.velocity.y;
         Host.Press(KeyCode.E);
-        Play.Run(1);
+        Play.Run(2);
         Assert.True(body.velocity.y < rising);
         Host.Press(KeyCode.Mouse1);
         Host.Mouse(1, 0);
