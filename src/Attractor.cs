@@ -22,8 +22,8 @@ public class Attractor : MonoBehaviour
         
     }
 
-    // Update is called once per frame
-    void Update()
+    // FixedUpdate is called once per physics step, so the pull does not depend on the frame rate
+    void FixedUpdate()
     {
         if (Input.GetKey(button))
         {
@@ -49,6 +49,6 @@ public class Attractor : MonoBehaviour
     {
         Gizmos.matrix = transform.localToWorldMatrix;
         // Draws in local space, so the offset and extents follow rotation and scale here.
-        Gizmos.DrawWireCube(position, halfExtents);
+        Gizmos.DrawWireCube(position, halfExtents * 2f);
     }
 }

@@ -59,7 +59,7 @@ public class Grabber : MonoBehaviour
         foreach (var attachedRb in attachedRbs)
         {
             // Held bodies take the hand's point velocity so they keep momentum when released.
-            attachedRb.velocity = rigidBody.GetRelativePointVelocity(attachedRb.position);
+            attachedRb.velocity = rigidBody.GetPointVelocity(attachedRb.position);
         }
         // Releasing the key drops everything at once and restores physics.
         if (!Input.GetKey(key))

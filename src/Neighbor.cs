@@ -71,7 +71,7 @@ public class Neighbor : MonoBehaviour
                 {
                     // When idle at a destination, pick a new random spot on the current plot,
                     // except while greeting or fleeing.
-                    if (!navMeshAgent.hasPath || navMeshAgent.velocity.sqrMagnitude == 0f && currentOrder != Order.GreetPlayer && currentOrder != Order.RunAway)
+                    if ((!navMeshAgent.hasPath || navMeshAgent.velocity.sqrMagnitude == 0f) && currentOrder != Order.GreetPlayer && currentOrder != Order.RunAway)
                     {
                         navMeshAgent.stoppingDistance = 0f;
                         Vector3 point = GetRandomPositionOnPlot();

@@ -60,7 +60,7 @@ namespace UnityEngine
                 this.force += force;
         }
 
-        public Vector3 GetRelativePointVelocity(Vector3 relativePoint) => velocity;
+        public Vector3 GetPointVelocity(Vector3 worldPoint) => velocity;
 
         internal void Step(float dt)
         {

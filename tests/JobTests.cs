@@ -295,6 +295,6 @@ public class JobTests
         var attractor = Play.All<Attractor>()[0];
         attractor.transform.Rotate(0, 90, 0);
         typeof(Attractor).GetMethod("OnDrawGizmosSelected", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(attractor, null);
-        Assert.Contains($"Gizmos draws a wire cube at {attractor.transform.position + new Vector3(2, 0.5f, 0)} of size (0.50, 0.50, 1.00)", Play.Log.ToString());
+        Assert.Contains($"Gizmos draws a wire cube at {attractor.transform.position + new Vector3(2, 0.5f, 0)} of size (1.00, 1.00, 2.00)", Play.Log.ToString());
     }
 }
