@@ -127,7 +127,7 @@ public static class Scenes
             var hand = Make(side + "Hand", body, x, 1.2f, 1);
             Add<Grabber>(hand, "layersGrabbed", (LayerMask)1);
             Add<Rigidbody>(hand, "isKinematic", true);
-            Add<BoxCollider>(hand, "size", Vector3.one * 0.3f);
+            Box(hand, 0, 0.3f, 0.3f);
             return hand;
         }
         var (left, right) = (Hand("Left", -0.4f), Hand("Right", 0.4f));
