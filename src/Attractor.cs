@@ -30,7 +30,7 @@ public class Attractor : MonoBehaviour
             Debug.Log("Attractor on");
             // The box is centred at the offset from the object's position and scaled by its world
             // scale, but the offset is not rotated.
-            Collider[] colliders = Physics.OverlapBox(transform.position + position, Vector3.Scale(halfExtents, transform.lossyScale), transform.transform.rotation, layerMask);
+            Collider[] colliders = Physics.OverlapBox(transform.position + position, Vector3.Scale(halfExtents, transform.lossyScale), transform.rotation, layerMask);
             Debug.Log("Attractor found " + colliders.Length + " colliders");
             foreach (var col in colliders)
             {
