@@ -28,7 +28,7 @@ public class Grabber : MonoBehaviour
     /// </summary>
     private void OnCollisionStay(Collision collision)
     {
-        if (Input.GetKey(key) && (bool)collision.rigidbody && (layersGrabbed == (layersGrabbed | (1 << collision.gameObject.layer))) && !attachedRbs.Contains(collision.rigidbody))
+        if (Input.GetKey(key) && collision.rigidbody && (layersGrabbed == (layersGrabbed | (1 << collision.gameObject.layer))) && !attachedRbs.Contains(collision.rigidbody))
         {
             collision.rigidbody.transform.SetParent(this.transform, true);
             collision.rigidbody.isKinematic = true;
