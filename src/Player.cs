@@ -115,7 +115,7 @@ public class Player : MonoBehaviour {
     /// weight -1, value 50, score 200 gives 150.
     /// </summary>
     public void CalculateScore( Item.ItemType itemType, float value) {
-        homeliness = Mathf.Clamp(homeliness + scoreWeights[itemType] * value,0, homelinessGoal ); ;
+        homeliness = Mathf.Clamp(homeliness + scoreWeights[itemType] * value,0, homelinessGoal );
         // Feedback follows the signed delta, not the clamped change, so sweat or hearts still play
         // at 0 or at the goal; zero plays nothing.
         if (scoreWeights[itemType] * value < 0) {
